@@ -1,0 +1,68 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Title scene: starts the title music, hides the top banner and shows an interstitial after 3
+/// seconds.
+/// </summary>
+public class TitleController : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		SoundManager sound = SingletonMonoBehaviour<SoundManager>.Instance;
+
+		if(!sound.IsPlay) {
+			sound.FadeInBGM ("01", 3f);
+		}
+
+		// 広告を非表示に
+		SingletonMonoBehaviour<AdGenerationManager>.Instance.HideADG(AdGenerationManager.ADGType.Top);
+
+		StartCoroutine ("showInterstitial");
+	}
+	
+	private IEnumerator showInterstitial() {
+		// Waits 3 seconds so the interstitial does not show at the moment the title appears.
+		yield return new WaitForSeconds (3f);
+
+		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowInterstitial ();
+	}
+
+	/// <summary>
+	/// Raises the click start event.
+	/// </summary>
+	public void OnClick_Start() {
+
+		// ボタンを押下不可にする
+		Button startButton = GameObjectUtil.GetButtonComponent("StartButton");
+		startButton.interactable = false;
+		
+		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE ("02", 0);
+
+		// 通常の戦闘 BGM 再生
+		RoundInfoHolder nextRoundInfoHolder = RoundInfoHolder.GetInstance (0);
+		string bgm = nextRoundInfoHolder.bgmName;
+		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM (bgm, 3f);
+
+		// Cancels any running fade so this fade-out and the Profile load are not interrupted.
+		SingletonMonoBehaviour<FadeFilter>.Instance.Cancel();
+		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod, 1f, () => {
+			Application.LoadLevel("Profile");
+		});
+
+		// 初回起動フラグを有効にする
+		if(SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot) {
+			SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot = false;
+
+			// ゲーム開始時刻セット
+			SingletonMonoBehaviour<SaveData>.Instance.StartDateTime = DateTime.Now;
+			SingletonMonoBehaviour<SaveData>.Instance.SaveAll ();
+		}
+
+		// 広告を表示
+		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowADG(AdGenerationManager.ADGType.Top);
+	}
+}
