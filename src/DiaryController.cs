@@ -192,15 +192,15 @@ public class DiaryController : MonoBehaviour {
 	}
 	
 	public void OnClick_FacebookButton() {
-		postMessage (SocialConnector.ServiceType.FACEBOOK);
+		postMessage (SocialConnector.ServiceType.Facebook);
 	}
 	
 	public void OnClick_TwitterButton() {
-		postMessage (SocialConnector.ServiceType.TWITTER);
+		postMessage (SocialConnector.ServiceType.Twitter);
 	}
 	
 	public void OnClick_LineButton() {
-		postMessage (SocialConnector.ServiceType.LINE);
+		postMessage (SocialConnector.ServiceType.Line);
 	}
 
 	/// <summary>
@@ -228,8 +228,8 @@ public class DiaryController : MonoBehaviour {
 	private void postMessage(SocialConnector.ServiceType serviceType) {
 		try {
 			switch(serviceType) {
-			case SocialConnector.ServiceType.TWITTER:
-			case SocialConnector.ServiceType.FACEBOOK:
+			case SocialConnector.ServiceType.Twitter:
+			case SocialConnector.ServiceType.Facebook:
 				string imagePath = getTextureUrl ();
 				if(string.IsNullOrEmpty (imagePath)) {
 					SocialConnector.PostMessage (serviceType, roundInfoList [currentIndex].snsPostMessage2, snsUrl);
@@ -238,7 +238,7 @@ public class DiaryController : MonoBehaviour {
 					SocialConnector.PostMessage (serviceType, roundInfoList [currentIndex].snsPostMessage2, snsUrl, imagePath);
 				}
 				break;
-			case SocialConnector.ServiceType.LINE:
+			case SocialConnector.ServiceType.Line:
 				// LINE gets the message and link as one URL-escaped text query rather than through
 				// SocialConnector.
 				Application.OpenURL ("line://msg/text/" + WWW.EscapeURL (roundInfoList [currentIndex].snsPostMessage2, System.Text.Encoding.UTF8) + snsUrl);
