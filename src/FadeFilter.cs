@@ -85,10 +85,9 @@ public class FadeFilter : SingletonMonoBehaviour<FadeFilter>
 	/// </summary>
 	public void Cancel()
 	{
-		// String-named stops only affect coroutines started by name; _FadeIn/_FadeOut are started
-		// with an IEnumerator, so these calls do not halt them.
-		StopCoroutine("_FadeOut");
-		StopCoroutine("_FadeIn");
+		// _FadeIn/_FadeOut are started with an IEnumerator, which a string-named stop does not
+		// reach; they are this filter's only coroutines, so all of them are stopped.
+		StopAllCoroutines();
 	}
 
 	/// <summary>
