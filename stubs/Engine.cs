@@ -13,7 +13,7 @@ namespace UnityStandIn
 	public static class Engine
 	{
 		// One frame, and one fixed step, of game time.
-		public const float Step = 0.02f;
+		public const double Step = 0.02;
 
 		internal class Invocation
 		{
@@ -58,8 +58,8 @@ namespace UnityStandIn
 			invokes.Clear();
 			Output.Clear();
 			pendingScene = null;
-			now = 0;
 			frame = 0;
+			now = 0;
 			random = new System.Random(1);
 			Quitted = false;
 			Directory.CreateDirectory(saveFolder);
@@ -112,7 +112,7 @@ namespace UnityStandIn
 		public static void Frame()
 		{
 			frame++;
-			now += Step;
+			now = frame * Step;
 			foreach (var b in Live())
 			{
 				if (!b.started && b.gameObject.activeInHierarchy && !b.IsDestroyed)
@@ -133,12 +133,12 @@ namespace UnityStandIn
 			}
 			foreach (var c in coroutines.ToList())
 			{
-				if (c.lastFrame < frame && c.resumeAt <= now && coroutines.Contains(c))
+				if (c.lastFrame < frame && c.resumeAt <= now + Step / 2 && coroutines.Contains(c))
 				{
 					Resume(c);
 				}
 			}
-			foreach (var i in invokes.Where(i => i.at <= now).ToList())
+			foreach (var i in invokes.Where(i => i.at <= now + Step / 2).ToList())
 			{
 				invokes.Remove(i);
 				if (i.owner != null)

@@ -21,12 +21,12 @@ namespace UnityEngine
 
 		public static float deltaTime
 		{
-			get { return Engine.Step; }
+			get { return (float)Engine.Step; }
 		}
 
 		public static float fixedDeltaTime
 		{
-			get { return Engine.Step; }
+			get { return (float)Engine.Step; }
 		}
 	}
 
