@@ -115,9 +115,9 @@ public static class Scenes
 		Round(root, "Round5", "Round 5", "The fifth opponent: proud.", "Kneel.|Hmph.", "at the castle", "The castle fell.", "16", 5);
 		Round(root, "Round6", "Round 6", "The sixth opponent: tired.", "Yawn.|Five more minutes.", "on the hill", "The hill was still.", "17", 6);
 		Round(root, "Round7", "Round 7", "The last opponent.", "So you came.|This is the end.", "at the top", "It was over.|Everyone went home.", "18", 6);
-		Round(root, "GoodEnd", "", "Good ending: quick and kind.", "", "", "You did it in time.|Everyone smiled.", "19", 1);
-		Round(root, "NormalEnd", "", "Normal ending.", "", "", "It took a while.|Still, it ended.", "20", 1);
-		Round(root, "BadEnd", "", "Bad ending: too late.", "", "", "It took too long.|Nobody was left.", "21", 1);
+		Round(root, "GoodEnd", "", "Good ending: quick and kind.", "Thank you.|See you.", "", "You did it in time.|Everyone smiled.", "19", 1);
+		Round(root, "NormalEnd", "", "Normal ending.", "Well.|Bye.", "", "It took a while.|Still, it ended.", "20", 1);
+		Round(root, "BadEnd", "", "Bad ending: too late.", "Too late.|Goodbye.", "", "It took too long.|Nobody was left.", "21", 1);
 	}
 
 	// Placeholder round data: speak and epilogue lines are separated by '|'.
