@@ -91,11 +91,6 @@ namespace UnityEngine
 		{
 			get { return new Color(1f, 1f, 1f); }
 		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:0.00}, {1:0.00}, {2:0.00}, {3:0.00})", r, g, b, a);
-		}
 	}
 
 	public struct Vector2
