@@ -79,22 +79,22 @@ public class RuleTests : GameTest
 	[Fact]
 	public void FadeFilter_StaysBusyAcrossTheLoadAndACancel()
 	{
+		void BusyUntilLeaving(string scene)
+		{
+			while (Scene == scene)
+			{
+				Assert.False(FadeFilter.Instance.IsIdle);
+				Do("wait 0.02");
+			}
+		}
 		Boot("Logo");
 		Do("wait 2.02");
-		while (Scene == "Logo")
-		{
-			Assert.False(FadeFilter.Instance.IsIdle);
-			Do("wait 0.02");
-		}
+		BusyUntilLeaving("Logo");
 		Do("wait 0.5");
 		Assert.False(FadeFilter.Instance.IsIdle);
 		// Start during the fade-in: the new fade must not be ended by the old one.
 		Do("click StartButton");
-		while (Scene == "Title")
-		{
-			Assert.False(FadeFilter.Instance.IsIdle);
-			Do("wait 0.02");
-		}
+		BusyUntilLeaving("Title");
 		Do("wait 2.1");
 		Assert.True(FadeFilter.Instance.IsIdle);
 	}
