@@ -121,16 +121,8 @@ namespace UnityStandIn
 					Call(b, "Start", null);
 				}
 			}
-			foreach (var name in new[] { "FixedUpdate", "Update" })
-			{
-				foreach (var b in Live().Where(b => b.started))
-				{
-					if (b.gameObject.activeInHierarchy && !b.IsDestroyed)
-					{
-						Call(b, name, null);
-					}
-				}
-			}
+			CallStarted("FixedUpdate");
+			CallStarted("Update");
 			foreach (var c in coroutines.ToList())
 			{
 				if (c.lastFrame < frame && c.resumeAt <= now + Step / 2 && coroutines.Contains(c))
@@ -146,10 +138,7 @@ namespace UnityStandIn
 					Call(i.owner, i.method, null);
 				}
 			}
-			foreach (var b in Live().Where(b => b.started && b.gameObject.activeInHierarchy))
-			{
-				Call(b, "OnGUI", null);
-			}
+			CallStarted("OnGUI");
 			mouseDown = false;
 			mouseUp = false;
 			if (pendingScene != null)
@@ -218,6 +207,18 @@ namespace UnityStandIn
 		internal static void LogException(Exception e)
 		{
 			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+		}
+
+		// Each started behaviour that is still there and active when its turn comes.
+		private static void CallStarted(string name)
+		{
+			foreach (var b in Live().Where(b => b.started))
+			{
+				if (b.gameObject.activeInHierarchy && !b.IsDestroyed)
+				{
+					Call(b, name, null);
+				}
+			}
 		}
 
 		private static List<MonoBehaviour> Live()
