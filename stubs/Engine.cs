@@ -113,14 +113,7 @@ namespace UnityStandIn
 		{
 			frame++;
 			now = frame * Step;
-			foreach (var b in Live())
-			{
-				if (!b.started && b.gameObject.activeInHierarchy && !b.IsDestroyed)
-				{
-					b.started = true;
-					Call(b, "Start", null);
-				}
-			}
+			StartNew();
 			CallStarted("FixedUpdate");
 			CallStarted("Update");
 			foreach (var c in coroutines.ToList())
@@ -143,7 +136,9 @@ namespace UnityStandIn
 			mouseUp = false;
 			if (pendingScene != null)
 			{
+				// As in the engine, the new scene is started before any input reaches it.
 				LoadScene(pendingScene);
+				StartNew();
 			}
 		}
 
@@ -207,6 +202,19 @@ namespace UnityStandIn
 		internal static void LogException(Exception e)
 		{
 			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+		}
+
+		// Start for each active behaviour that has not had it yet.
+		private static void StartNew()
+		{
+			foreach (var b in Live())
+			{
+				if (!b.started && b.gameObject.activeInHierarchy && !b.IsDestroyed)
+				{
+					b.started = true;
+					Call(b, "Start", null);
+				}
+			}
 		}
 
 		// Each started behaviour that is still there and active when its turn comes.

@@ -327,7 +327,8 @@ public class JobTests : GameTest
 		Do("click DebugLogButton");
 		Assert.False(Active("DebugLog"));
 
-		Do("click DebugButton", "wait 0.1");
+		// No wait: the new scene is started before the next command reaches it.
+		Do("click DebugButton");
 		Assert.Equal("Debug", Scene);
 		Assert.Equal("1", Get<InputField>("RoundIndex").text);
 		Assert.Equal("2026/01/02\n03:04:05", Text("StartDateTimePanel/Value"));
