@@ -117,7 +117,7 @@ class ActionLabel {
 			//前と同じ文字列が続くとちょっと違和感が出るので毎回チェック
 			while (true) {
 				speak = GetNextSpeak();
-				if (!speak.Equals(hukidashiText.text)) {
+				if (!speak.Equals(hukidashiText.text) || speakList.TrueForAll(s => s.Equals(speakList[0]))) {
 					break;
 				}
 			}

@@ -134,7 +134,7 @@ public class BattleController : MonoBehaviour {
 		gauge.DrowGauge();
 
 		//ﾎﾞｰﾅｽｽﾃｰｼﾞ開始
-		Invoke("CompleteBonusStage", TuningValues.Instance.bonusStagePeriod);
+		Invoke("CompleteBonusStage", TuningValues.Instance.bonusStagePeriod * 60);
 	}
 
 	/// <summary>

@@ -260,8 +260,6 @@ public class SaveData : SingletonMonoBehaviour<SaveData>
 		PlayerPrefs.SetString(KEY_ENDING_FLAGS, string.Join(",", endingFlags));
 		PlayerPrefs.SetFloat(KEY_BGM_VOLUME, this.BGMVolume);
 		PlayerPrefs.SetFloat(KEY_SE_VOLUME, this.SEVolume);
-		// SaveDateTime writes nothing for null, so clearing a date in memory leaves the old stored
-		// value to come back on the next load.
 		SaveDateTime(KEY_LAST_BONUS_DATETIME, lastBonusDateTime);
 		PlayerPrefs.SetString(KEY_PRE_SCENE_NAME, this.preSceneName);
 
@@ -347,6 +345,10 @@ public class SaveData : SingletonMonoBehaviour<SaveData>
 		{
 			// 64bitに変換して保存
 			PlayerPrefs.SetString(key, time.Value.ToBinary().ToString());
+		}
+		else
+		{
+			PlayerPrefs.DeleteKey(key);
 		}
 	}
 

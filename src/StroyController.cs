@@ -86,7 +86,7 @@ public class StroyController : MonoBehaviour {
 
 
 		// Example: a 30-character line at 0.05 s per character types out over 1.5 s.
-		int displayCharacterCount = (int)(Mathf.Clamp01((Time.time - timeElapsed) / timeUntilDisplay) * currentText.Length);
+		int displayCharacterCount = timeUntilDisplay > 0f ? (int)(Mathf.Clamp01((Time.time - timeElapsed) / timeUntilDisplay) * currentText.Length) : currentText.Length;
 		if (displayCharacterCount != lastUpdateCharacter) {
 			
 			mainContentsText.text = currentText.Substring(0, displayCharacterCount);

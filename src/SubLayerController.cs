@@ -123,7 +123,7 @@ class SubLayerController : MonoBehaviour
     internal void ShowBonusChance()
     {
         bonusBanner.SetActive(true);
-        bonusCountDown = TuningValues.Instance.bonusStagePeriod;
+        bonusCountDown = TuningValues.Instance.bonusStagePeriod * 60;
     }
 
     internal void PrepareNextScene()

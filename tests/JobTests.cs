@@ -101,6 +101,14 @@ public class JobTests : GameTest
 		Assert.Equal("Round1.character", SpriteName("Character"));
 		Assert.True(Active("Hukidashi"));
 		Assert.True(On("SelectCenter"));
+
+		// A round with one line to say keeps saying it when the bubble changes.
+		var speakList = Get<RoundInfoHolder>("RoundInfo/Round1").speakList;
+		speakList.RemoveRange(1, speakList.Count - 1);
+		var speaking = new System.Threading.Thread(() => Do("wait 6")) { IsBackground = true };
+		speaking.Start();
+		Assert.True(speaking.Join(TimeSpan.FromSeconds(10)));
+		Assert.Equal("Come on!", Text("Hukidashi/Text"));
 	}
 
 	[Fact]
@@ -156,10 +164,12 @@ public class JobTests : GameTest
 	[Fact]
 	public void BonusStage_StartsAfterAShareAndEnds()
 	{
+		// bonusStagePeriod is in minutes: the banner counts down and the stage lasts one minute.
+		TuningValues.Instance.bonusStagePeriod = 1;
 		Boot("Battle", ("PlayerHP", 9));
 		Do("click SelectLeft", "wait 2.5");
 		Assert.True(Active("BonusBanner"));
-		Assert.InRange(int.Parse(Text("BonusBanner/CountdownText")), 1, 20);
+		Assert.InRange(int.Parse(Text("BonusBanner/CountdownText")), 50, 60);
 		Do("click BonusBanner/ShareButton");
 		Assert.True(Active("SNSPanel"));
 		Do("click SNSPanel/FacebookButton");
@@ -174,7 +184,9 @@ public class JobTests : GameTest
 		Assert.Equal(0, Save.PlayerHP);
 		Assert.NotNull(Save.LastBonusDateTime);
 		Assert.Equal(0, Cells("PlayerGauge"));
-		Do("wait 20");
+		Do("wait 30");
+		Assert.Equal("bonus.background", SpriteName("Background"));
+		Do("wait 30");
 		Assert.Equal("Round1.background", SpriteName("Background"));
 		Assert.Equal("[audio] play 12 (volume 0.00)", Printed.Last(line => line.StartsWith("[audio] play")));
 	}

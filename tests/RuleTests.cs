@@ -65,8 +65,11 @@ public class RuleTests : GameTest
 		Save.IsFirstBoot = false;
 		Save.StartDateTime = start;
 		Save.RoundClearFlags = new[] { "1", "0", "1" };
+		Save.LastBonusDateTime = start;
 		Save.SaveAll();
 		Assert.Equal(1, PlayerPrefs.GetInt("firstBoot"));
+		Save.LastBonusDateTime = null;
+		Save.SaveAll();
 		Assert.Equal("1,0,1", PlayerPrefs.GetString("RoundClearFlags"));
 
 		Application.Quit();
@@ -74,6 +77,7 @@ public class RuleTests : GameTest
 		Assert.False(Save.IsFirstBoot);
 		Assert.Equal(start, Save.StartDateTime);
 		Assert.Equal(new[] { "1", "0", "1" }, Save.RoundClearFlags);
+		Assert.Null(Save.LastBonusDateTime);
 	}
 
 	[Fact]
