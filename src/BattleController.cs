@@ -297,8 +297,8 @@ public class BattleController : MonoBehaviour {
 				}
 				break;
 			case SocialConnector.ServiceType.Line:
-				// LINE gets text only: the escaped message followed by snsUrl unescaped.
-				Application.OpenURL("line://msg/text/" + WWW.EscapeURL(subLayerController.snsMsg, Encoding.UTF8) + subLayerController.snsUrl);
+				// LINE gets text only: the message and snsUrl, one escaped text.
+				Application.OpenURL("line://msg/text/" + WWW.EscapeURL(subLayerController.snsMsg + " " + subLayerController.snsUrl, Encoding.UTF8));
 
 				break;
 			}

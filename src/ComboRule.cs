@@ -61,8 +61,8 @@ class ComboRule {
 	internal static List<ComboRule> Parse(string csv) {
 		var list = new List<ComboRule>();
 
-		// Only CRLF splits rows; a file with LF endings becomes a single row.
-		var rowList = csv.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+		// CRLF or LF splits rows.
+		var rowList = csv.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
 
 		foreach (var line in rowList) {
 			if (string.IsNullOrEmpty(line) || line.StartsWith("#")) {

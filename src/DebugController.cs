@@ -122,6 +122,11 @@ public class DebugController : MonoBehaviour
             // The corrected value is written back so the field shows what was saved.
             SetInputFieldValue("RoundIndex", returnNum.ToString());
         }
+        else if (returnNum < 0)
+        {
+            returnNum = 0;
+            SetInputFieldValue("RoundIndex", returnNum.ToString());
+        }
         SingletonMonoBehaviour<SaveData>.Instance.RoundIndex = returnNum;
     }
 
@@ -133,6 +138,11 @@ public class DebugController : MonoBehaviour
         if (returnNum > 100)
         {
             returnNum = 100;
+            SetInputFieldValue("BGMVolume", returnNum.ToString());
+        }
+        else if (returnNum < 0)
+        {
+            returnNum = 0;
             SetInputFieldValue("BGMVolume", returnNum.ToString());
         }
 
@@ -149,6 +159,11 @@ public class DebugController : MonoBehaviour
         if (returnNum > 100)
         {
             returnNum = 100;
+            SetInputFieldValue("SEVolume", returnNum.ToString());
+        }
+        else if (returnNum < 0)
+        {
+            returnNum = 0;
             SetInputFieldValue("SEVolume", returnNum.ToString());
         }
 

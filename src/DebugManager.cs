@@ -61,10 +61,7 @@ public class DebugManager : MonoBehaviour
 
 	public static void OpenLog()
 	{
-		// GameObject.Find skips inactive objects, so this cannot reopen a log that Start has
-		// hidden.
-		GameObject debugLog = GameObject.Find("DebugLog");
-
+		// The object Start found and hid; GameObject.Find would skip it while it is inactive.
 		if (debugLog != null)
 		{
 			debugLog.SetActive(true);

@@ -125,9 +125,10 @@ public class DiaryController : MonoBehaviour {
 			return;
 		}
 
-		// Disabled until OnComplete_Scroll re-enables it, so a second tap cannot start a second
-		// tween mid-scroll.
+		// Both buttons stay disabled until OnComplete_Scroll re-enables them, so a second tap cannot
+		// start a second tween mid-scroll.
 		leftButton.interactable = false;
+		rightButton.interactable = false;
 
 		// Slides from 0 to the left image's start x, so the left image moves to centre and the
 		// centre image moves right by the same amount.
@@ -150,6 +151,7 @@ public class DiaryController : MonoBehaviour {
 		}
 
 		rightButton.interactable = false;
+		leftButton.interactable = false;
 
 		iTween.ValueTo (this.gameObject, iTween.Hash ("from", 0f, "to", rightImageInitPosition.x, "time", scrollSpeed, "onupdate", "OnUpdate_RightScroll", "oncomplete", "OnComplete_RightScroll"));
 	}
@@ -241,7 +243,7 @@ public class DiaryController : MonoBehaviour {
 			case SocialConnector.ServiceType.Line:
 				// LINE gets the message and link as one URL-escaped text query rather than through
 				// SocialConnector.
-				Application.OpenURL ("line://msg/text/" + WWW.EscapeURL (roundInfoList [currentIndex].snsPostMessage2, System.Text.Encoding.UTF8) + snsUrl);
+				Application.OpenURL ("line://msg/text/" + WWW.EscapeURL (roundInfoList [currentIndex].snsPostMessage2 + " " + snsUrl, System.Text.Encoding.UTF8));
 				break;
 			}
 		}

@@ -60,6 +60,7 @@ public class FadeFilter : SingletonMonoBehaviour<FadeFilter>
 		// A 1x1 texture is enough: DrawTexture stretches it to the screen rect and GUI.color
 		// supplies the tint and alpha.
 		fadeTexture = new Texture2D(1, 1, TextureFormat.RGB24, false);
+		fadeTexture.SetPixel(0, 0, Color.white);
 		fadeTexture.Apply();
 	}
 

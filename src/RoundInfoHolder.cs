@@ -94,9 +94,8 @@ public class RoundInfoHolder : MonoBehaviour
 			}
 			return;
 		}
-		// Splits only on CRLF; a file saved with plain LF comes through as one line. Blank lines
-		// and lines starting with # are skipped.
-		foreach (string line in txt.text.Split(new string[] { "\r\n" }, StringSplitOptions.None))
+		// Splits on CRLF or LF. Blank lines and lines starting with # are skipped.
+		foreach (string line in txt.text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None))
 		{
 			if (string.IsNullOrEmpty(line) || line.StartsWith("#"))
 			{

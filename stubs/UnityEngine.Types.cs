@@ -162,6 +162,11 @@ namespace UnityEngine
 		{
 		}
 
+		// Nothing is drawn, so pixels are not kept.
+		public void SetPixel(int x, int y, Color color)
+		{
+		}
+
 		public void Apply()
 		{
 		}

@@ -196,7 +196,7 @@ public class JobTests : GameTest
 	{
 		Boot("Battle", ("PlayerHP", 9));
 		Do("click SelectLeft", "wait 2.5", "click BonusBanner/ShareButton", "click SNSPanel/LineButton");
-		Assert.Contains("[url] line://msg/text/Fighting+Round1!+Help+me!http://apps.studio.example/hangeki/", Printed);
+		Assert.Contains("[url] line://msg/text/Fighting+Round1!+Help+me!+http%3a%2f%2fapps.studio.example%2fhangeki%2f", Printed);
 		Do("send BattleController Callback_SocialConnector done", "wait 1.1");
 		Assert.Equal("bonus.background", SpriteName("Background"));
 	}
