@@ -37,7 +37,7 @@ class ActionLabel {
 		RoundInfoHolder.ReadTextFile("Data/Reaction", line => {
 			reactionList.Add(line);
 		}, () => {
-			Application.LoadLevel("Error");
+			Application.LoadLevel(ConstNames.SCENE_ERROR);
 		});
 
 	}
@@ -98,7 +98,7 @@ class ActionLabel {
 		speakElapsed = 0f;
 
 		hukidashiText.text = GetNextSpeak();
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("07", 0f);
+		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_SPEAK, 0f);
 		hukidashi.SetActive(true);
 	}
 
@@ -123,7 +123,7 @@ class ActionLabel {
 			}
 
 			hukidashiText.text = speak;
-			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("07", 0f);
+			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_SPEAK, 0f);
 
 			speakElapsed = 0f;
 		}

@@ -123,7 +123,7 @@ public class BattleController : MonoBehaviour {
 		AttackFail.SetActive(false);
 
 		//音楽変更
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM("23", 1f);
+		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM(ConstNames.BGM_BONUS, 1f);
 
 		//画像変更
 		backgroundImage.sprite = bonusBackground;
@@ -209,7 +209,7 @@ public class BattleController : MonoBehaviour {
 	/// レシピボタンクリックした時の処理
 	/// </summary>
 	public void OnClick_KitchenButton() {
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("22");
+		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_FOOTER_CLICK);
 		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowInterstitial();
 	}
 
@@ -217,8 +217,8 @@ public class BattleController : MonoBehaviour {
 	/// 食事記録ボタンクリックした時の処理
 	/// </summary>
 	public void OnClick_DiaryButton() {
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("22");
-		Application.LoadLevel("Diary");
+		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_FOOTER_CLICK);
+		Application.LoadLevel(ConstNames.SCENE_DIARY);
 	}
 
 	/// <summary>
@@ -320,7 +320,7 @@ public class BattleController : MonoBehaviour {
 				AttackButton.interactable = false;
 			}
 
-			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("09", 0f);
+			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_ATTACK_CANCEL, 0f);
 			AttackFail.SetActive(true);
 			AttackFail.transform.SetAsLastSibling();
 			StartCoroutine("hiddenImage");
@@ -377,14 +377,14 @@ public class BattleController : MonoBehaviour {
 		saveData.SaveAll();
 
 		//ダメージアクション
-		var se = "06";
+		var se = ConstNames.SE_ATTACK;
 		damageAction.sprite = damageActionList[0];
 		// Combo takes priority over the bonus effect when both apply.
 		if (attackButtonGroup.IsComboAttackNow) {
-			se = "08";
+			se = ConstNames.SE_COMBO_ATTACK;
 			damageAction.sprite = damageActionList[1];
 		} else if (bonusStageState == BonusStageState.Prcocessing) {
-			se = "24";
+			se = ConstNames.SE_BONUS_ATTACK;
 			damageAction.sprite = damageActionList[2];
 		}
 
@@ -430,14 +430,14 @@ public class BattleController : MonoBehaviour {
 		damageAction.enabled = true;
 
 		// SEを鳴らす
-		string se = "08";
+		string se = ConstNames.SE_DAMAGE;
 		// Finishing blow sound wins over combo and bonus sounds.
 		if (enemyHP <= 0) {
-			se = "10";
+			se = ConstNames.SE_ENEMY_BROKEN;
 		} else if (attackButtonGroup.IsComboAttackNow) {
-			se = "28";
+			se = ConstNames.SE_COMBO_DAMAGE;
 		} else if (bonusStageState == BonusStageState.Prcocessing) {
-			se = "24";
+			se = ConstNames.SE_BONUS_DAMAGE;
 		}
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(se);
 
@@ -488,7 +488,7 @@ public class BattleController : MonoBehaviour {
 
 		//コンボ中ならコンボボタンを表示する
 		if (attackButtonGroup.IsSuccessCombo) {
-			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("02");
+			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_COMBO_CHANCE);
 			attackButtonGroup.SetSelectComboActive();
 		} else {
 			attackButtonGroup.SetSelectComboDisable();
@@ -532,7 +532,7 @@ public class BattleController : MonoBehaviour {
 	/// シーン遷移開始
 	/// </summary>
 	private void NextScene() {
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM("11", 3f);
+		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM(ConstNames.BGM_WIN, 3f);
 		subLayerController.PrepareNextScene();
 	}
 
@@ -541,7 +541,7 @@ public class BattleController : MonoBehaviour {
 	/// </summary>
 	public void MoveNextScene() {
 		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f,
-			() => Application.LoadLevel("Story"));
+			() => Application.LoadLevel(ConstNames.SCENE_STORY));
 	}
 	#endregion
 
@@ -549,7 +549,7 @@ public class BattleController : MonoBehaviour {
 	/// チュートリアル画面表示
 	/// </summary>
 	public void OnClick_TutorialButton() {
-		Application.LoadLevel("Tutorial");
+		Application.LoadLevel(ConstNames.SCENE_TUTORIAL);
 	}
 }
 

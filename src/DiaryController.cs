@@ -72,7 +72,7 @@ public class DiaryController : MonoBehaviour {
 		string[] flags = SingletonMonoBehaviour<SaveData>.Instance.RoundClearFlags;
 		// Round flags start at 1, so round 0 never appears; ending flags below start at 0.
 		for(int i = 1; i < flags.Length; i ++) {
-			if(flags[i] == "1") {
+			if(flags[i] == ConstNames.FLAG_ON) {
 				roundInfoList.Add (GameObjectUtil.GetComponent<RoundInfoHolder> (roundInfo, ConstNames.ROUND_NAMES[i]));
 				DebugManager.Log ("round name: " + ConstNames.ROUND_NAMES[i]);
 			}
@@ -80,7 +80,7 @@ public class DiaryController : MonoBehaviour {
 
 		flags = SingletonMonoBehaviour<SaveData>.Instance.EndingFlags;
 		for(int i = 0; i < flags.Length; i ++) {
-			if(flags[i] == "1") {
+			if(flags[i] == ConstNames.FLAG_ON) {
 				roundInfoList.Add (GameObjectUtil.GetComponent<RoundInfoHolder> (roundInfo, ConstNames.ENDING_NAMES[i]));
 				DebugManager.Log ("ending name: " + ConstNames.ENDING_NAMES[i]);
 			}
@@ -95,7 +95,7 @@ public class DiaryController : MonoBehaviour {
 		SetImages ();
 		SetEnableButtons ();
 
-		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowInterstitial (1);
+		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowInterstitial (ConstNames.AD_INTERS_SOMETIME);
 	}
 	
 	// Update is called once per frame
@@ -112,7 +112,7 @@ public class DiaryController : MonoBehaviour {
 
 	public void OnClick_Back() {
 		if(backAction == null) {
-			Application.LoadLevel ("Battle");
+			Application.LoadLevel (ConstNames.SCENE_BATTLE);
 		}
 		else {
 			backAction();

@@ -101,10 +101,10 @@ public class EndingController : MonoBehaviour {
 	public void OnClick_Retry() {
 		retryButton.SetActive (false);
 
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM ("01", 3);
+		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM (ConstNames.BGM_TITLE, 3);
 
 		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.white, TuningValues.Instance.fadePeriod, 1f, () => {
-			Application.LoadLevel ("Title");
+			Application.LoadLevel (ConstNames.SCENE_TITLE);
 		});
 
 		// ゲーム開始日時を初期化
@@ -130,20 +130,20 @@ public class EndingController : MonoBehaviour {
 		}
 
 		// NormalEnd is the default, also used when StartDateTime has never been set.
-		string name = "NormalEnd";
-		int flagIndex = 1;
+		string name = ConstNames.ENDING_NORMAL;
+		int flagIndex = ConstNames.END_INDEX_NORMAL;
 		SaveData saveData = SingletonMonoBehaviour<SaveData>.Instance;
 		if(saveData.StartDateTime != null) {
 			TimeSpan timeSpan = DateTime.Now - saveData.StartDateTime.Value;
 			// Under goodEndLimitTime hours gives GoodEnd; over badEndLimitTime gives BadEnd;
 			// anything between stays NormalEnd.
 			if(timeSpan.TotalHours < TuningValues.Instance.goodEndLimitTime) {
-				name = "GoodEnd";
-				flagIndex = 0;
+				name = ConstNames.ENDING_GOOD;
+				flagIndex = ConstNames.END_INDEX_GOOD;
 			}
 			else if(TuningValues.Instance.badEndLimitTime < timeSpan.TotalHours) {
-				name = "BadEnd";
-				flagIndex = 2;
+				name = ConstNames.ENDING_BAD;
+				flagIndex = ConstNames.END_INDEX_BAD;
 			}
 		}
 
@@ -157,7 +157,7 @@ public class EndingController : MonoBehaviour {
 
 		// Index 0 is GoodEnd, 1 NormalEnd and 2 BadEnd, the order DiaryController reads
 		// EndingFlags in.
-		saveData.EndingFlags [flagIndex] = "1";
+		saveData.EndingFlags [flagIndex] = ConstNames.FLAG_ON;
 
 		saveData.SaveAll ();
 

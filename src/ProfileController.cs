@@ -47,7 +47,7 @@ public class ProfileController : MonoBehaviour {
 		// an earlier one.
 		SingletonMonoBehaviour<FadeFilter>.Instance.Cancel();
 		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod * 0.6f, 1f, () => {
-			Application.LoadLevel("Battle");
+			Application.LoadLevel(ConstNames.SCENE_BATTLE);
 		});
 	}
 

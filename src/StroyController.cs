@@ -108,12 +108,12 @@ public class StroyController : MonoBehaviour {
 	public void OnClick_Start() {
 		if(SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot) {
 			SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f, () => {
-				Application.LoadLevel("Tutorial");
+				Application.LoadLevel(ConstNames.SCENE_TUTORIAL);
 			});
 		}
 		else {
 			SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod, 1f, () => {    
-				Application.LoadLevel ("Profile");
+				Application.LoadLevel (ConstNames.SCENE_PROFILE);
 			});
 		}
 
@@ -140,11 +140,11 @@ public class StroyController : MonoBehaviour {
 		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutBGM (3);
 		
 		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod, 1f, () => {
-			Application.LoadLevel ("Ending");
+			Application.LoadLevel (ConstNames.SCENE_ENDING);
 		});
 
 		// クリアフラグをたてる（エンディング分岐のため）
-		SingletonMonoBehaviour<SaveData>.Instance.RoundClearFlags [SingletonMonoBehaviour<SaveData>.Instance.RoundIndex] = "1";
+		SingletonMonoBehaviour<SaveData>.Instance.RoundClearFlags [SingletonMonoBehaviour<SaveData>.Instance.RoundIndex] = ConstNames.FLAG_ON;
 
 		// 上記は繰り返し分岐のために戻す
 		SaveRoundData (1);
@@ -206,7 +206,7 @@ public class StroyController : MonoBehaviour {
 		}
 
 		// 指輪無セット
-		SingletonMonoBehaviour<SaveData>.Instance.RoundClearFlags [nextRoundIndex - 1] = "1";
+		SingletonMonoBehaviour<SaveData>.Instance.RoundClearFlags [nextRoundIndex - 1] = ConstNames.FLAG_ON;
 
 		// セーブ
 		SingletonMonoBehaviour<SaveData>.Instance.SaveAll();

@@ -15,7 +15,7 @@ public class TitleController : MonoBehaviour {
 		SoundManager sound = SingletonMonoBehaviour<SoundManager>.Instance;
 
 		if(!sound.IsPlay) {
-			sound.FadeInBGM ("01", 3f);
+			sound.FadeInBGM (ConstNames.BGM_TITLE, 3f);
 		}
 
 		// 広告を非表示に
@@ -40,7 +40,7 @@ public class TitleController : MonoBehaviour {
 		Button startButton = GameObjectUtil.GetButtonComponent("StartButton");
 		startButton.interactable = false;
 		
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE ("02", 0);
+		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (ConstNames.SE_TITLE_TAP, 0);
 
 		// 通常の戦闘 BGM 再生
 		RoundInfoHolder nextRoundInfoHolder = RoundInfoHolder.GetInstance (0);
@@ -50,7 +50,7 @@ public class TitleController : MonoBehaviour {
 		// Cancels any running fade so this fade-out and the Profile load are not interrupted.
 		SingletonMonoBehaviour<FadeFilter>.Instance.Cancel();
 		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod, 1f, () => {
-			Application.LoadLevel("Profile");
+			Application.LoadLevel(ConstNames.SCENE_PROFILE);
 		});
 
 		// 初回起動フラグを有効にする

@@ -43,9 +43,9 @@ public class TutorialController : MonoBehaviour {
 			SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowADG(AdGenerationManager.ADGType.Top);
 			SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowADG(AdGenerationManager.ADGType.Bottom);
 			// Story does not get control back here; the flow continues to Profile instead.
-			if ("Story".Equals(SingletonMonoBehaviour<SaveData>.Instance.PreSceneName)) {
+			if (ConstNames.SCENE_STORY.Equals(SingletonMonoBehaviour<SaveData>.Instance.PreSceneName)) {
 				SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f,
-					() => Application.LoadLevel("Profile"));
+					() => Application.LoadLevel(ConstNames.SCENE_PROFILE));
 			} else {
 				Application.LoadLevel(SingletonMonoBehaviour<SaveData>.Instance.PreSceneName);
 			}
@@ -73,9 +73,9 @@ public class TutorialController : MonoBehaviour {
 	public void OnClick_CloseButton() {
 		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowADG(AdGenerationManager.ADGType.Top);
 		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowADG(AdGenerationManager.ADGType.Bottom);
-		if ("Story".Equals(SingletonMonoBehaviour<SaveData>.Instance.PreSceneName)) {
+		if (ConstNames.SCENE_STORY.Equals(SingletonMonoBehaviour<SaveData>.Instance.PreSceneName)) {
 			SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f,
-				() => Application.LoadLevel("Profile"));
+				() => Application.LoadLevel(ConstNames.SCENE_PROFILE));
 		} else {
 			Application.LoadLevel(SingletonMonoBehaviour<SaveData>.Instance.PreSceneName);
 		}
