@@ -167,7 +167,7 @@ public static class Scenes
 	private static void Story()
 	{
 		Common(false, true);
-		Controller(out StroyController story);
+		Controller(out StoryController story);
 		Add<Text>("MainContents");
 		var view = Obj("View");
 		Add<SpriteRenderer>("Charactor", view);

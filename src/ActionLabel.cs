@@ -62,17 +62,17 @@ class ActionLabel {
 
 	internal void SetButtonLabel() {
 		// Works on a copy so that removing used labels keeps reactionList whole for later rounds.
-		List<string> workReactinoList = new List<string>(reactionList.ToArray());
+		List<string> workReactionList = new List<string>(reactionList.ToArray());
 
 		// Needs at least three reactions; with fewer, Random.Range(0, 0) returns 0 and indexing
 		// the empty list throws.
 		for (var num = 0; num < 3; ++num) {
-			var index = UnityEngine.Random.Range(0, workReactinoList.Count);
+			var index = UnityEngine.Random.Range(0, workReactionList.Count);
 
-			buttonLabelList[num].text = workReactinoList[index].Replace("<br>", "\r\n");
+			buttonLabelList[num].text = workReactionList[index].Replace("<br>", "\r\n");
 
 			//一度使用したラベルは削除
-			workReactinoList.RemoveAt(index);
+			workReactionList.RemoveAt(index);
 		}
 	}
 

@@ -96,7 +96,7 @@ public class BattleController : MonoBehaviour {
 		DebugManager.Log("iOS callback: " + value);
 
 		// On iOS completion arrives as this callback instead of a pause and resume pair;
-		// StartBonusStage ignores a second start while Prcocessing.
+		// StartBonusStage ignores a second start while Processing.
 		if ("done".Equals(value)) {
 			StartBonusStage();
 		}
@@ -107,7 +107,7 @@ public class BattleController : MonoBehaviour {
 	/// </summary>
 	private void StartBonusStage() {
 		//攻撃画像表示中はスルー
-		if (bonusStageState == BonusStageState.Prcocessing) {
+		if (bonusStageState == BonusStageState.Processing) {
 			return;
 		}
 
@@ -117,7 +117,7 @@ public class BattleController : MonoBehaviour {
 		}
 
 		//ﾎﾞｰﾅｽｽﾃｰｼﾞ状態を更新
-		bonusStageState = BonusStageState.Prcocessing;
+		bonusStageState = BonusStageState.Processing;
 
 		//戦闘メッセージ
 		AttackFail.SetActive(false);
@@ -131,7 +131,7 @@ public class BattleController : MonoBehaviour {
 		//更新
 		SingletonMonoBehaviour<SaveData>.Instance.PlayerHP = 0;
 		SingletonMonoBehaviour<SaveData>.Instance.LastBonusDateTime = DateTime.Now;
-		gauge.DrowGauge();
+		gauge.DrawGauge();
 
 		//ﾎﾞｰﾅｽｽﾃｰｼﾞ開始
 		Invoke("CompleteBonusStage", TuningValues.Instance.bonusStagePeriod * 60);
@@ -142,7 +142,7 @@ public class BattleController : MonoBehaviour {
 	/// </summary>
 	private void CompleteBonusStage() {
 		// Checks state because ChangeToDefaultImage also calls this outside a running bonus.
-		if (bonusStageState != BonusStageState.Prcocessing) {
+		if (bonusStageState != BonusStageState.Processing) {
 			return;
 		}
 
@@ -272,10 +272,10 @@ public class BattleController : MonoBehaviour {
 		// An empty path makes postMessage post without an image.
 		if (!string.IsNullOrEmpty(roundInfoHolder.snsUploadImage)) {
 			try {
-				var texture = Resources.Load<Sprite>("Sprites/" + roundInfoHolder.snsUploadImage);
+				var sprite = Resources.Load<Sprite>("Sprites/" + roundInfoHolder.snsUploadImage);
 				// The bytes are JPEG but the file is saved with a .png name.
-				var pngBytes = texture.texture.EncodeToJPG();
-				File.WriteAllBytes(Application.persistentDataPath + "/" + roundInfoHolder.snsUploadImage + ".png", pngBytes);
+				var jpgBytes = sprite.texture.EncodeToJPG();
+				File.WriteAllBytes(Application.persistentDataPath + "/" + roundInfoHolder.snsUploadImage + ".png", jpgBytes);
 				url = Application.persistentDataPath + "/" + roundInfoHolder.snsUploadImage + ".png";
 			} catch (Exception ex) {
 				DebugManager.Log(ex.Message);
@@ -383,7 +383,7 @@ public class BattleController : MonoBehaviour {
 		if (attackButtonGroup.IsComboAttackNow) {
 			se = ConstNames.SE_COMBO_ATTACK;
 			damageAction.sprite = damageActionList[1];
-		} else if (bonusStageState == BonusStageState.Prcocessing) {
+		} else if (bonusStageState == BonusStageState.Processing) {
 			se = ConstNames.SE_BONUS_ATTACK;
 			damageAction.sprite = damageActionList[2];
 		}
@@ -436,7 +436,7 @@ public class BattleController : MonoBehaviour {
 			se = ConstNames.SE_ENEMY_BROKEN;
 		} else if (attackButtonGroup.IsComboAttackNow) {
 			se = ConstNames.SE_COMBO_DAMAGE;
-		} else if (bonusStageState == BonusStageState.Prcocessing) {
+		} else if (bonusStageState == BonusStageState.Processing) {
 			se = ConstNames.SE_BONUS_DAMAGE;
 		}
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(se);
@@ -452,7 +452,7 @@ public class BattleController : MonoBehaviour {
 		//ダメージ時の画像を切り替える
 		var index = UnityEngine.Random.Range(0, roundInfoHolder.characterDamageImageList.Count);
 		characterSprite.sprite = roundInfoHolder.characterDamageImageList[index];
-		gauge.DrowGauge();
+		gauge.DrawGauge();
 
 		//化けるまでの時間が経過したら戻す
 		Invoke("ChangeToDefaultImage", TuningValues.Instance.changeDamagePeriod);

@@ -49,7 +49,7 @@ public class EndingController : MonoBehaviour {
 		// period.
 		SingletonMonoBehaviour<SoundManager>.Instance.FadeInBGM (roundInfoHolder.bgmName, TuningValues.Instance.fadePeriod / 2);
 
-		Invoke ("FedeInText", TuningValues.Instance.fadePeriod);
+		Invoke ("FadeInText", TuningValues.Instance.fadePeriod);
 	}
 	
 	// Update is called once per frame
@@ -94,7 +94,7 @@ public class EndingController : MonoBehaviour {
 
 		letterCanvas.SetActive (false);
 
-		// Continues the background alpha from 0.75, where FedeInText stopped, up to fully opaque.
+		// Continues the background alpha from 0.75, where FadeInText stopped, up to fully opaque.
 		iTween.ValueTo (this.gameObject, iTween.Hash ("from", 0.75f, "to", 1.0f, "time", TuningValues.Instance.fadePeriod * 1.5f, "onupdate", "OnUpdate_FadeInText", "oncomplete", "OnComplete_CloseText"));
 	}
 
@@ -171,7 +171,7 @@ public class EndingController : MonoBehaviour {
 		}
 	}
 
-	private void FedeInText() {
+	private void FadeInText() {
 		iTween.ValueTo (this.gameObject, iTween.Hash ("from", 0f, "to", 0.75f, "time", TuningValues.Instance.fadePeriod * 1.5f, "onupdate", "OnUpdate_FadeInText", "oncomplete", "SetNextLine"));
 	}
 

@@ -29,7 +29,7 @@ class Gauge
   internal void Init(RoundInfoHolder roundInfoHolder)
   {
     // Objects are found by two-digit names "01" to "10" under each gauge root; a missing one is
-    // stored as null and fails later in DrowGauge.
+    // stored as null and fails later in DrawGauge.
     for (int i = 1; i <= GAUGE_MAX; i++)
     {
       var gaugeObj = GameObject.Find(string.Format("PlayerGauge/{0:00}", i));
@@ -45,13 +45,13 @@ class Gauge
     // Catches up recovery for time passed while closed, then always draws once, since RecoveryHP
     // redraws only on change.
     RecoveryHP(roundInfoHolder, false);
-    DrowGauge();
+    DrawGauge();
   }
 
   /// <summary>
   /// HPゲージを回復させる
   /// </summary>
-  internal void RecoveryHP(RoundInfoHolder roundInfoHolder, bool doDrowGauge = true)
+  internal void RecoveryHP(RoundInfoHolder roundInfoHolder, bool doDrawGauge = true)
   {
     bool isRecovery = false;
 
@@ -142,9 +142,9 @@ class Gauge
     {
       SaveData.Instance.SaveAll();
 
-      if (doDrowGauge)
+      if (doDrawGauge)
       {
-        DrowGauge();
+        DrawGauge();
       }
     }
   }
@@ -152,7 +152,7 @@ class Gauge
   /// <summary>
   /// ゲージの描画を行います。
   /// </summary>
-  internal void DrowGauge()
+  internal void DrawGauge()
   {
     playerGaugeList.ForEach((obj) =>
     {

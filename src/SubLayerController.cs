@@ -5,7 +5,7 @@ using UnityEngine.UI;
 internal enum BonusStageState
 {
     None,
-    Prcocessing,
+    Processing,
     Dispatching,
     Dispatched
 }

@@ -6,7 +6,7 @@ using System;
 /// Story scene: types the epilogue line by line and then moves to the next round or, after the last
 /// round, to the ending.
 /// </summary>
-public class StroyController : MonoBehaviour {
+public class StoryController : MonoBehaviour {
 
 	private Text mainContentsText;
 	private int roundIndex;
