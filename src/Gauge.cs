@@ -63,12 +63,12 @@ class Gauge
       TimeSpan ts = nowTime - SaveData.Instance.PlayerHPTimer.Value;
       // Whole elapsed minutes divided by the interval; integer division drops the remainder, so 25
       // minutes at a 10-minute interval gives 2.
-      int countRecovery = (int)((int?)ts.TotalMinutes / TuningValues.Instance.playerHPRecoveryTime);
+      int countRecovery = (int)ts.TotalMinutes / TuningValues.Instance.playerHPRecoveryTime;
       if (0 != countRecovery)
       {
         Debug.Log("Player HP recovery: " + countRecovery);
         // Player "recovery" lowers PlayerHP, one per interval, floored at zero.
-        int afterHP = (int)System.Convert.ToDecimal(SaveData.Instance.PlayerHP) - countRecovery;
+        int afterHP = SaveData.Instance.PlayerHP - countRecovery;
         if (0 > afterHP)
         {
           afterHP = 0;
@@ -102,7 +102,7 @@ class Gauge
       TimeSpan ts = nowTime - SaveData.Instance.EnemyHPTimer.Value;
       int healingInterval = roundInfoHolder.enemyHealingInterval;
       // A zero enemyHealingInterval makes this integer division throw.
-      int countRecovery = (int)((int?)ts.TotalMinutes / healingInterval);
+      int countRecovery = (int)ts.TotalMinutes / healingInterval;
 
       // Enemy HP at zero is not refilled, and its timer is left untouched.
       if (0 != countRecovery && 0 < SaveData.Instance.EnemyHP)
@@ -110,16 +110,16 @@ class Gauge
         Debug.Log("Enemy HP recovery: " + countRecovery);
 
         int recoveryHpValue = countRecovery * 1;
-        int hp = (int)System.Convert.ToDecimal(SaveData.Instance.EnemyHP);
-        int maxHp = (int)System.Convert.ToDecimal(SaveData.Instance.EnemyMaxHP);
-        int? afterHP = hp + recoveryHpValue;
+        int hp = SaveData.Instance.EnemyHP;
+        int maxHp = SaveData.Instance.EnemyMaxHP;
+        int afterHP = hp + recoveryHpValue;
         // Clamped to EnemyMaxHP; for example 8 HP plus 5 with a max of 10 gives 10.
         if (maxHp < afterHP)
         {
           afterHP = SaveData.Instance.EnemyMaxHP;
         }
 
-        SaveData.Instance.EnemyHP = (int)afterHP;
+        SaveData.Instance.EnemyHP = afterHP;
 
         // Full HP stops the timer, so refilling resumes only when the timer is set again.
         if (maxHp == afterHP)
