@@ -98,7 +98,7 @@ class ActionLabel {
 		speakElapsed = 0f;
 
 		hukidashiText.text = GetNextSpeak();
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_SPEAK, 0f);
+		SoundManager.Instance.PlaySE(ConstNames.SE_SPEAK, 0f);
 		hukidashi.SetActive(true);
 	}
 
@@ -123,7 +123,7 @@ class ActionLabel {
 			}
 
 			hukidashiText.text = speak;
-			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_SPEAK, 0f);
+			SoundManager.Instance.PlaySE(ConstNames.SE_SPEAK, 0f);
 
 			speakElapsed = 0f;
 		}

@@ -66,14 +66,14 @@ public class BattleController : MonoBehaviour {
 		gauge.Init(roundInfoHolder);
 		gaugeInitGuard = false;
 
-		if (!SingletonMonoBehaviour<SoundManager>.Instance.IsPlay){
+		if (!SoundManager.Instance.IsPlay){
 			var bgmName = roundInfoHolder.bgmName;
-			SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM(bgmName, 3f);
+			SoundManager.Instance.FadeOutFadeInBGM(bgmName, 3f);
 		}
 
 		AttackFail.SetActive(false);
 		// Recorded so the tutorial and other scenes can return to this battle.
-		SingletonMonoBehaviour<SaveData>.Instance.PreSceneName = Application.loadedLevelName;
+		SaveData.Instance.PreSceneName = Application.loadedLevelName;
 	}
 
 	public void OnApplicationPause(bool pause) {
@@ -112,7 +112,7 @@ public class BattleController : MonoBehaviour {
 		}
 
 		//最終段階の場合はスルー
-		if (SingletonMonoBehaviour<SaveData>.Instance.EnemyHP == 0) {
+		if (SaveData.Instance.EnemyHP == 0) {
 			return;
 		}
 
@@ -123,14 +123,14 @@ public class BattleController : MonoBehaviour {
 		AttackFail.SetActive(false);
 
 		//音楽変更
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM(ConstNames.BGM_BONUS, 1f);
+		SoundManager.Instance.FadeOutFadeInBGM(ConstNames.BGM_BONUS, 1f);
 
 		//画像変更
 		backgroundImage.sprite = bonusBackground;
 
 		//更新
-		SingletonMonoBehaviour<SaveData>.Instance.PlayerHP = 0;
-		SingletonMonoBehaviour<SaveData>.Instance.LastBonusDateTime = DateTime.Now;
+		SaveData.Instance.PlayerHP = 0;
+		SaveData.Instance.LastBonusDateTime = DateTime.Now;
 		gauge.DrawGauge();
 
 		//ﾎﾞｰﾅｽｽﾃｰｼﾞ開始
@@ -147,11 +147,11 @@ public class BattleController : MonoBehaviour {
 		}
 
 		//最終段階の場合はスルー
-		if (SingletonMonoBehaviour<SaveData>.Instance.EnemyHP == 0) {
+		if (SaveData.Instance.EnemyHP == 0) {
 			return;
 		}
 
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM(roundInfoHolder.bgmName, 1f);
+		SoundManager.Instance.FadeOutFadeInBGM(roundInfoHolder.bgmName, 1f);
 		backgroundImage.sprite = roundInfoHolder.backgroundImage;
 		bonusStageState = BonusStageState.None;
 	}
@@ -170,7 +170,7 @@ public class BattleController : MonoBehaviour {
 		}
 
 		//フェードフィルターが動作中には動かさない
-		if (!SingletonMonoBehaviour<FadeFilter>.Instance.IsIdle) {
+		if (!FadeFilter.Instance.IsIdle) {
 			return;
 		}
 		actionLabel.FixedUpdate();
@@ -209,15 +209,15 @@ public class BattleController : MonoBehaviour {
 	/// レシピボタンクリックした時の処理
 	/// </summary>
 	public void OnClick_KitchenButton() {
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_FOOTER_CLICK);
-		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowInterstitial();
+		SoundManager.Instance.PlaySE(ConstNames.SE_FOOTER_CLICK);
+		AdGenerationManager.Instance.ShowInterstitial();
 	}
 
 	/// <summary>
 	/// 食事記録ボタンクリックした時の処理
 	/// </summary>
 	public void OnClick_DiaryButton() {
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_FOOTER_CLICK);
+		SoundManager.Instance.PlaySE(ConstNames.SE_FOOTER_CLICK);
 		Application.LoadLevel(ConstNames.SCENE_DIARY);
 	}
 
@@ -313,14 +313,14 @@ public class BattleController : MonoBehaviour {
 	/// <param name="buttonIndex"></param>
 	/// <param name="damage"></param>
 	private void Attack(int buttonIndex, int enemyDamage, int playerDamage = 1) {
-		var saveData = SingletonMonoBehaviour<SaveData>.Instance;
+		var saveData = SaveData.Instance;
 		// メッセージを表示させて「はらがいっぱいでたべられない」
 		if (playerDamage != 0 && saveData.PlayerHP >= 10) {
 			foreach (Button AttackButton in AttackButtonList) {
 				AttackButton.interactable = false;
 			}
 
-			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_ATTACK_CANCEL, 0f);
+			SoundManager.Instance.PlaySE(ConstNames.SE_ATTACK_CANCEL, 0f);
 			AttackFail.SetActive(true);
 			AttackFail.transform.SetAsLastSibling();
 			StartCoroutine("hiddenImage");
@@ -388,7 +388,7 @@ public class BattleController : MonoBehaviour {
 			damageAction.sprite = damageActionList[2];
 		}
 
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(se);
+		SoundManager.Instance.PlaySE(se);
 
 		//カットイン登場
 		iTween.MoveTo(cutinPlayerSprite.gameObject, iTween.Hash(
@@ -439,7 +439,7 @@ public class BattleController : MonoBehaviour {
 		} else if (bonusStageState == BonusStageState.Processing) {
 			se = ConstNames.SE_BONUS_DAMAGE;
 		}
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(se);
+		SoundManager.Instance.PlaySE(se);
 
 		//話しを停止
 		actionLabel.SetSpeakActive(false);
@@ -469,7 +469,7 @@ public class BattleController : MonoBehaviour {
 		damageAction.enabled = false;
 
 		//トラモツがやられてなければボタン操作可能になる
-		if (0 < SingletonMonoBehaviour<SaveData>.Instance.EnemyHP) {
+		if (0 < SaveData.Instance.EnemyHP) {
 			kitchenButton.interactable = true;
 			diaryButton.interactable = true;
 			tutorialButton.interactable = true;
@@ -481,28 +481,28 @@ public class BattleController : MonoBehaviour {
 	/// </summary>
 	private void ChangeToDefaultImage() {
 		//最終段階で攻撃ボタンを選んだ場合には次画面へ
-		if (SingletonMonoBehaviour<SaveData>.Instance.EnemyHP <= 0) {
+		if (SaveData.Instance.EnemyHP <= 0) {
 			NextScene();
 			return;
 		}
 
 		//コンボ中ならコンボボタンを表示する
 		if (attackButtonGroup.IsSuccessCombo) {
-			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(ConstNames.SE_COMBO_CHANCE);
+			SoundManager.Instance.PlaySE(ConstNames.SE_COMBO_CHANCE);
 			attackButtonGroup.SetSelectComboActive();
 		} else {
 			attackButtonGroup.SetSelectComboDisable();
 		}
 
 		//満腹ゲージ相殺
-		if (SingletonMonoBehaviour<SaveData>.Instance.PlayerHP == 10) {
+		if (SaveData.Instance.PlayerHP == 10) {
 			//ﾎﾞｰﾅｽゲージが表示中は相殺しない
 			bool passesBonusInterval = false;
-			if (SingletonMonoBehaviour<SaveData>.Instance.LastBonusDateTime != null) {
-				var elapsedTimeAfterLastBonus = (DateTime.Now - SingletonMonoBehaviour<SaveData>.Instance.LastBonusDateTime.Value);
+			if (SaveData.Instance.LastBonusDateTime != null) {
+				var elapsedTimeAfterLastBonus = (DateTime.Now - SaveData.Instance.LastBonusDateTime.Value);
 				passesBonusInterval = TuningValues.Instance.bonusStageInterval <= elapsedTimeAfterLastBonus.TotalMinutes;
 			}
-			if (SingletonMonoBehaviour<SaveData>.Instance.LastBonusDateTime == null || passesBonusInterval) {
+			if (SaveData.Instance.LastBonusDateTime == null || passesBonusInterval) {
 				CompleteBonusStage();
 				subLayerController.ShowBonusChance();
 			}
@@ -532,7 +532,7 @@ public class BattleController : MonoBehaviour {
 	/// シーン遷移開始
 	/// </summary>
 	private void NextScene() {
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM(ConstNames.BGM_WIN, 3f);
+		SoundManager.Instance.FadeOutFadeInBGM(ConstNames.BGM_WIN, 3f);
 		subLayerController.PrepareNextScene();
 	}
 
@@ -540,7 +540,7 @@ public class BattleController : MonoBehaviour {
 	/// シーン遷移完了
 	/// </summary>
 	public void MoveNextScene() {
-		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f,
+		FadeFilter.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f,
 			() => Application.LoadLevel(ConstNames.SCENE_STORY));
 	}
 	#endregion

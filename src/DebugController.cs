@@ -22,14 +22,14 @@ public class DebugController : MonoBehaviour
         AddEndEditListeners();
         
         // InputField系
-        SetInputFieldValue("RoundIndex", SingletonMonoBehaviour<SaveData>.Instance.RoundIndex.ToString());
-        SetInputFieldValue("PlayerHP", SingletonMonoBehaviour<SaveData>.Instance.PlayerHP.ToString());
-        SetInputFieldValue("EnemyHP", SingletonMonoBehaviour<SaveData>.Instance.EnemyHP.ToString());
-        SetInputFieldValue("EnemyMaxHP", SingletonMonoBehaviour<SaveData>.Instance.EnemyMaxHP.ToString());
+        SetInputFieldValue("RoundIndex", SaveData.Instance.RoundIndex.ToString());
+        SetInputFieldValue("PlayerHP", SaveData.Instance.PlayerHP.ToString());
+        SetInputFieldValue("EnemyHP", SaveData.Instance.EnemyHP.ToString());
+        SetInputFieldValue("EnemyMaxHP", SaveData.Instance.EnemyMaxHP.ToString());
         // Volumes are stored as 0 to 1 and shown as whole percents; the cast truncates, so 0.756
         // shows as 75.
-        SetInputFieldValue("BGMVolume", ((int)(SingletonMonoBehaviour<SaveData>.Instance.BGMVolume * 100)).ToString());
-        SetInputFieldValue("SEVolume", ((int)(SingletonMonoBehaviour<SaveData>.Instance.SEVolume * 100)).ToString());
+        SetInputFieldValue("BGMVolume", ((int)(SaveData.Instance.BGMVolume * 100)).ToString());
+        SetInputFieldValue("SEVolume", ((int)(SaveData.Instance.SEVolume * 100)).ToString());
 
         // チューニング系
         SetInputFieldValue("PlayerHPRecoveryTime", TuningValues.Instance.playerHPRecoveryTime.ToString());
@@ -44,8 +44,8 @@ public class DebugController : MonoBehaviour
         SetInputFieldValue("FadePeriod", string.Format("{0:0.00}", TuningValues.Instance.fadePeriod));
 
         // 日時系
-        SetTextValue("StartDateTimePanel/Value", SingletonMonoBehaviour<SaveData>.Instance.StartDateTime);
-        SetTextValue("RoundStartDateTimePanel/Value", SingletonMonoBehaviour<SaveData>.Instance.RoundStartDateTime);
+        SetTextValue("StartDateTimePanel/Value", SaveData.Instance.StartDateTime);
+        SetTextValue("RoundStartDateTimePanel/Value", SaveData.Instance.RoundStartDateTime);
     }
 
     /// <summary>
@@ -78,11 +78,11 @@ public class DebugController : MonoBehaviour
 
         // HPのタイマー初期化の仕様に合わせて値が0になったら初期化する
         if (returnNum == 0)
-            SingletonMonoBehaviour<SaveData>.Instance.PlayerHPTimer = null;
+            SaveData.Instance.PlayerHPTimer = null;
         else
-            SingletonMonoBehaviour<SaveData>.Instance.PlayerHPTimer = System.DateTime.Now;
+            SaveData.Instance.PlayerHPTimer = System.DateTime.Now;
 
-        SingletonMonoBehaviour<SaveData>.Instance.PlayerHP = returnNum;
+        SaveData.Instance.PlayerHP = returnNum;
     }
 
     public void EndEdit_EnemyHP(string value)
@@ -90,12 +90,12 @@ public class DebugController : MonoBehaviour
         int returnNum = int.Parse(value);
 
         // HPのタイマー初期化の仕様に合わせて値が最大値なら初期化する
-        if (returnNum == SingletonMonoBehaviour<SaveData>.Instance.EnemyMaxHP)
-            SingletonMonoBehaviour<SaveData>.Instance.EnemyHPTimer = null;
+        if (returnNum == SaveData.Instance.EnemyMaxHP)
+            SaveData.Instance.EnemyHPTimer = null;
         else
-            SingletonMonoBehaviour<SaveData>.Instance.EnemyHPTimer = System.DateTime.Now;
+            SaveData.Instance.EnemyHPTimer = System.DateTime.Now;
 
-        SingletonMonoBehaviour<SaveData>.Instance.EnemyHP = returnNum;
+        SaveData.Instance.EnemyHP = returnNum;
     }
 
     public void EndEdit_EnemyMaxHP(string value)
@@ -103,12 +103,12 @@ public class DebugController : MonoBehaviour
         int returnNum = int.Parse(value);
 
         // HPのタイマー初期化の仕様に合わせて値が現在のHPなら初期化する
-        if (returnNum == SingletonMonoBehaviour<SaveData>.Instance.EnemyHP)
-            SingletonMonoBehaviour<SaveData>.Instance.EnemyHPTimer = null;
+        if (returnNum == SaveData.Instance.EnemyHP)
+            SaveData.Instance.EnemyHPTimer = null;
         else
-            SingletonMonoBehaviour<SaveData>.Instance.EnemyHPTimer = System.DateTime.Now;
+            SaveData.Instance.EnemyHPTimer = System.DateTime.Now;
 
-        SingletonMonoBehaviour<SaveData>.Instance.EnemyMaxHP = returnNum;
+        SaveData.Instance.EnemyMaxHP = returnNum;
     }
 
     public void EndEdit_RoundIndex(string value)
@@ -127,7 +127,7 @@ public class DebugController : MonoBehaviour
             returnNum = 0;
             SetInputFieldValue("RoundIndex", returnNum.ToString());
         }
-        SingletonMonoBehaviour<SaveData>.Instance.RoundIndex = returnNum;
+        SaveData.Instance.RoundIndex = returnNum;
     }
 
     public void EndEdit_BGMVolume(string value)
@@ -147,8 +147,8 @@ public class DebugController : MonoBehaviour
         }
 
         // Percent to fraction: 80 becomes 0.8.
-        SingletonMonoBehaviour<SaveData>.Instance.BGMVolume = returnNum / 100f;
-        SingletonMonoBehaviour<SoundManager>.Instance.ChangeBGMVolume(SingletonMonoBehaviour<SaveData>.Instance.BGMVolume, 3f);
+        SaveData.Instance.BGMVolume = returnNum / 100f;
+        SoundManager.Instance.ChangeBGMVolume(SaveData.Instance.BGMVolume, 3f);
     }
 
     public void EndEdit_SEVolume(string value)
@@ -167,7 +167,7 @@ public class DebugController : MonoBehaviour
             SetInputFieldValue("SEVolume", returnNum.ToString());
         }
 
-        SingletonMonoBehaviour<SaveData>.Instance.SEVolume = returnNum / 100f;
+        SaveData.Instance.SEVolume = returnNum / 100f;
     }
 
     public void EndEdit_PlayerHPRecoveryTime(string value)
@@ -232,7 +232,7 @@ public class DebugController : MonoBehaviour
     /// </summary>
     public void OnClick_Save()
     {
-        SingletonMonoBehaviour<SaveData>.Instance.SaveAll();
+        SaveData.Instance.SaveAll();
         Application.Quit();
     }
 
@@ -241,7 +241,7 @@ public class DebugController : MonoBehaviour
     /// </summary>
     public void OnClick_Return()
     {
-        SingletonMonoBehaviour<SaveData>.Instance.SaveAll();
+        SaveData.Instance.SaveAll();
         // Saves first because loading a scene leaves this one.
         Application.LoadLevel(DebugContext.previousScene);
     }

@@ -56,8 +56,8 @@ public class DiaryController : MonoBehaviour {
 		leftButton = GameObjectUtil.GetButtonComponent ("Frame/LeftButton");
 		rightButton = GameObjectUtil.GetButtonComponent ("Frame/RightButton");
 
-		DebugManager.Log ("RoundClearFlags: " + string.Join(",", SingletonMonoBehaviour<SaveData>.Instance.RoundClearFlags));
-		DebugManager.Log ("EndingFlags    : " + string.Join(",", SingletonMonoBehaviour<SaveData>.Instance.EndingFlags));
+		DebugManager.Log ("RoundClearFlags: " + string.Join(",", SaveData.Instance.RoundClearFlags));
+		DebugManager.Log ("EndingFlags    : " + string.Join(",", SaveData.Instance.EndingFlags));
 
 		GameObject roundInfo = GameObject.Find ("RoundInfo");
 
@@ -69,7 +69,7 @@ public class DiaryController : MonoBehaviour {
 		// 0 番目は null を入れておく
 		roundInfoList.Add (null);
 
-		string[] flags = SingletonMonoBehaviour<SaveData>.Instance.RoundClearFlags;
+		string[] flags = SaveData.Instance.RoundClearFlags;
 		// Round flags start at 1, so round 0 never appears; ending flags below start at 0.
 		for(int i = 1; i < flags.Length; i ++) {
 			if(flags[i] == ConstNames.FLAG_ON) {
@@ -78,7 +78,7 @@ public class DiaryController : MonoBehaviour {
 			}
 		}
 
-		flags = SingletonMonoBehaviour<SaveData>.Instance.EndingFlags;
+		flags = SaveData.Instance.EndingFlags;
 		for(int i = 0; i < flags.Length; i ++) {
 			if(flags[i] == ConstNames.FLAG_ON) {
 				roundInfoList.Add (GameObjectUtil.GetComponent<RoundInfoHolder> (roundInfo, ConstNames.ENDING_NAMES[i]));
@@ -95,7 +95,7 @@ public class DiaryController : MonoBehaviour {
 		SetImages ();
 		SetEnableButtons ();
 
-		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowInterstitial (ConstNames.AD_INTERS_SOMETIME);
+		AdGenerationManager.Instance.ShowInterstitial (ConstNames.AD_INTERS_SOMETIME);
 	}
 	
 	// Update is called once per frame

@@ -44,10 +44,10 @@ public class EndingController : MonoBehaviour {
 
 		backgroundImage.sprite = roundInfoHolder.backgroundImage;
 
-		SingletonMonoBehaviour<SoundManager>.Instance.StopBGM ();
+		SoundManager.Instance.StopBGM ();
 		// The BGM fades in over half the fade period, and the text fade starts after the full
 		// period.
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeInBGM (roundInfoHolder.bgmName, TuningValues.Instance.fadePeriod / 2);
+		SoundManager.Instance.FadeInBGM (roundInfoHolder.bgmName, TuningValues.Instance.fadePeriod / 2);
 
 		Invoke ("FadeInText", TuningValues.Instance.fadePeriod);
 	}
@@ -55,7 +55,7 @@ public class EndingController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		if(!SingletonMonoBehaviour<FadeFilter>.Instance.IsIdle) {
+		if(!FadeFilter.Instance.IsIdle) {
 			return;
 		}
 
@@ -101,17 +101,17 @@ public class EndingController : MonoBehaviour {
 	public void OnClick_Retry() {
 		retryButton.SetActive (false);
 
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM (ConstNames.BGM_TITLE, 3);
+		SoundManager.Instance.FadeOutFadeInBGM (ConstNames.BGM_TITLE, 3);
 
-		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.white, TuningValues.Instance.fadePeriod, 1f, () => {
+		FadeFilter.Instance.FadeOutFadeIn (Color.white, TuningValues.Instance.fadePeriod, 1f, () => {
 			Application.LoadLevel (ConstNames.SCENE_TITLE);
 		});
 
 		// ゲーム開始日時を初期化
-		SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot = true;
+		SaveData.Instance.IsFirstBoot = true;
 
 		// セーブ
-		SingletonMonoBehaviour<SaveData>.Instance.SaveAll();
+		SaveData.Instance.SaveAll();
 	}
 	
 	#region private method
@@ -132,7 +132,7 @@ public class EndingController : MonoBehaviour {
 		// NormalEnd is the default, also used when StartDateTime has never been set.
 		string name = ConstNames.ENDING_NORMAL;
 		int flagIndex = ConstNames.END_INDEX_NORMAL;
-		SaveData saveData = SingletonMonoBehaviour<SaveData>.Instance;
+		SaveData saveData = SaveData.Instance;
 		if(saveData.StartDateTime != null) {
 			TimeSpan timeSpan = DateTime.Now - saveData.StartDateTime.Value;
 			// Under goodEndLimitTime hours gives GoodEnd; over badEndLimitTime gives BadEnd;
@@ -152,7 +152,7 @@ public class EndingController : MonoBehaviour {
 
 		if(result == null) {
 			Debug.LogError ("ラウンド情報が見つかりませんでした");
-			throw new System.ArgumentException ("ラウンド情報が見つかりませんでした。index=" + SingletonMonoBehaviour<SaveData>.Instance.RoundIndex);
+			throw new System.ArgumentException ("ラウンド情報が見つかりませんでした。index=" + SaveData.Instance.RoundIndex);
 		}
 
 		// Index 0 is GoodEnd, 1 NormalEnd and 2 BadEnd, the order DiaryController reads

@@ -52,13 +52,13 @@ public class LogoController : MonoBehaviour
 			return;
 		}
 		guardDuplicate = true;
-		var filter = SingletonMonoBehaviour<FadeFilter>.Instance;
+		var filter = FadeFilter.Instance;
 		Action act = () =>
 			{
 				var scenesName = NextScenesName1;
 				// The scene choice is read when the fade-out ends, while the music choice below is
 				// read immediately.
-				if (SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot)
+				if (SaveData.Instance.IsFirstBoot)
 				{
 					// 初回起動時は別シーンにいく。
 					scenesName = NextScenesName2;
@@ -69,7 +69,7 @@ public class LogoController : MonoBehaviour
 
 		var sound = SoundManager.Instance;
 		var bgmName = ConstNames.BGM_TITLE;
-		if (SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot)
+		if (SaveData.Instance.IsFirstBoot)
 		{
 			bgmName = ConstNames.BGM_STORY;
 		}

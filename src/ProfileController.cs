@@ -26,10 +26,10 @@ public class ProfileController : MonoBehaviour {
 
 		// Music that is already playing is left alone, so it is not restarted when arriving from
 		// the title.
-		if(!SingletonMonoBehaviour<SoundManager>.Instance.IsPlay) {
+		if(!SoundManager.Instance.IsPlay) {
 			// バトル BGM 再生
 			string bgm = roundInfoHolder.bgmName;
-			SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM (bgm, 3f);
+			SoundManager.Instance.FadeOutFadeInBGM (bgm, 3f);
 		}
 	}
 
@@ -45,8 +45,8 @@ public class ProfileController : MonoBehaviour {
 
 		// Any running fade is cancelled first so this fade and its scene load are not cut off by
 		// an earlier one.
-		SingletonMonoBehaviour<FadeFilter>.Instance.Cancel();
-		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod * 0.6f, 1f, () => {
+		FadeFilter.Instance.Cancel();
+		FadeFilter.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod * 0.6f, 1f, () => {
 			Application.LoadLevel(ConstNames.SCENE_BATTLE);
 		});
 	}

@@ -69,14 +69,14 @@ public class RoundInfoHolder : MonoBehaviour
 
 		// additional lets callers look at a neighbouring round; an index past ROUND_NAMES throws
 		// IndexOutOfRangeException.
-		var roundName = ConstNames.ROUND_NAMES[SingletonMonoBehaviour<SaveData>.Instance.RoundIndex + additional];
+		var roundName = ConstNames.ROUND_NAMES[SaveData.Instance.RoundIndex + additional];
 
 		RoundInfoHolder info = GameObjectUtil.GetComponent<RoundInfoHolder>(roundInfo, roundName);
 
 		if (info == null)
 		{
 			Debug.LogError("ラウンド情報が見つかりませんでした");
-			throw new ArgumentException("ラウンド情報が見つかりませんでした。index=" + SingletonMonoBehaviour<SaveData>.Instance.RoundIndex);
+			throw new ArgumentException("ラウンド情報が見つかりませんでした。index=" + SaveData.Instance.RoundIndex);
 		}
 
 		return info;

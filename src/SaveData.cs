@@ -188,11 +188,11 @@ public class SaveData : SingletonMonoBehaviour<SaveData>
 	{
 		get
 		{
-			return SingletonMonoBehaviour<SoundManager>.Instance.bgmVolume;
+			return SoundManager.Instance.bgmVolume;
 		}
 		set
 		{
-			SingletonMonoBehaviour<SoundManager>.Instance.bgmVolume = value;
+			SoundManager.Instance.bgmVolume = value;
 		}
 	}
 
@@ -200,11 +200,11 @@ public class SaveData : SingletonMonoBehaviour<SaveData>
 	{
 		get
 		{
-			return SingletonMonoBehaviour<SoundManager>.Instance.seVolume;
+			return SoundManager.Instance.seVolume;
 		}
 		set
 		{
-			SingletonMonoBehaviour<SoundManager>.Instance.seVolume = value;
+			SoundManager.Instance.seVolume = value;
 		}
 	}
 

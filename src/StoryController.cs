@@ -30,7 +30,7 @@ public class StoryController : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		roundIndex = SingletonMonoBehaviour<SaveData>.Instance.RoundIndex;
+		roundIndex = SaveData.Instance.RoundIndex;
 		RoundInfoHolder nextRoundInfoHolder = RoundInfoHolder.GetInstance (0);
 
 		//メイン部分の文章取得
@@ -44,13 +44,13 @@ public class StoryController : MonoBehaviour {
 
 		ReadScenario (nextRoundInfoHolder);
 
-		SingletonMonoBehaviour<SaveData>.Instance.PreSceneName = Application.loadedLevelName;
+		SaveData.Instance.PreSceneName = Application.loadedLevelName;
 	}
 
 	// Update is called once per frame
 	void Update () {
 
-		if(!SingletonMonoBehaviour<FadeFilter>.Instance.IsIdle) {
+		if(!FadeFilter.Instance.IsIdle) {
 			return;
 		}
 
@@ -106,13 +106,13 @@ public class StoryController : MonoBehaviour {
 	/// Raises the click start event.
 	/// </summary>
 	public void OnClick_Start() {
-		if(SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot) {
-			SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f, () => {
+		if(SaveData.Instance.IsFirstBoot) {
+			FadeFilter.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f, () => {
 				Application.LoadLevel(ConstNames.SCENE_TUTORIAL);
 			});
 		}
 		else {
-			SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod, 1f, () => {    
+			FadeFilter.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod, 1f, () => {    
 				Application.LoadLevel (ConstNames.SCENE_PROFILE);
 			});
 		}
@@ -123,13 +123,13 @@ public class StoryController : MonoBehaviour {
 		
 		// 通常の戦闘 BGM 再生
 		string bgm = nextRoundInfoHolder.bgmName;
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM (bgm, 3f);
+		SoundManager.Instance.FadeOutFadeInBGM (bgm, 3f);
 		
 		// 初回起動フラグを有効にする
-		if(SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot) {
-			SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot = false;
+		if(SaveData.Instance.IsFirstBoot) {
+			SaveData.Instance.IsFirstBoot = false;
 			// ゲーム開始時刻セット
-			SingletonMonoBehaviour<SaveData>.Instance.StartDateTime = DateTime.Now;
+			SaveData.Instance.StartDateTime = DateTime.Now;
 		}
 		
 		// RoundIndex is read in Start, so this moves ahead by exactly one round.
@@ -137,14 +137,14 @@ public class StoryController : MonoBehaviour {
 	}
 
 	public void OnClick_Retry() {
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutBGM (3);
+		SoundManager.Instance.FadeOutBGM (3);
 		
-		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod, 1f, () => {
+		FadeFilter.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod, 1f, () => {
 			Application.LoadLevel (ConstNames.SCENE_ENDING);
 		});
 
 		// クリアフラグをたてる（エンディング分岐のため）
-		SingletonMonoBehaviour<SaveData>.Instance.RoundClearFlags [SingletonMonoBehaviour<SaveData>.Instance.RoundIndex] = ConstNames.FLAG_ON;
+		SaveData.Instance.RoundClearFlags [SaveData.Instance.RoundIndex] = ConstNames.FLAG_ON;
 
 		// 上記は繰り返し分岐のために戻す
 		SaveRoundData (1);
@@ -193,23 +193,23 @@ public class StoryController : MonoBehaviour {
 	private void SaveRoundData(int nextRoundIndex) {
 
 		// ラウンド情報をセット
-		SingletonMonoBehaviour<SaveData>.Instance.RoundIndex = nextRoundIndex;
+		SaveData.Instance.RoundIndex = nextRoundIndex;
 		RoundInfoHolder nextRoundInfoHolder = RoundInfoHolder.GetInstance (0);
 
 		// 敵体力をセット
-		SingletonMonoBehaviour<SaveData>.Instance.EnemyHP = nextRoundInfoHolder.maxHP;
-		SingletonMonoBehaviour<SaveData>.Instance.EnemyMaxHP = nextRoundInfoHolder.maxHP;
+		SaveData.Instance.EnemyHP = nextRoundInfoHolder.maxHP;
+		SaveData.Instance.EnemyMaxHP = nextRoundInfoHolder.maxHP;
 
 		// 開始時刻をセット
 		if(nextRoundIndex != 1) {
-			SingletonMonoBehaviour<SaveData>.Instance.RoundStartDateTime = DateTime.Now;
+			SaveData.Instance.RoundStartDateTime = DateTime.Now;
 		}
 
 		// 指輪無セット
-		SingletonMonoBehaviour<SaveData>.Instance.RoundClearFlags [nextRoundIndex - 1] = ConstNames.FLAG_ON;
+		SaveData.Instance.RoundClearFlags [nextRoundIndex - 1] = ConstNames.FLAG_ON;
 
 		// セーブ
-		SingletonMonoBehaviour<SaveData>.Instance.SaveAll();
+		SaveData.Instance.SaveAll();
 	}
 
 	#endregion

@@ -12,14 +12,14 @@ public class TitleController : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		SoundManager sound = SingletonMonoBehaviour<SoundManager>.Instance;
+		SoundManager sound = SoundManager.Instance;
 
 		if(!sound.IsPlay) {
 			sound.FadeInBGM (ConstNames.BGM_TITLE, 3f);
 		}
 
 		// 広告を非表示に
-		SingletonMonoBehaviour<AdGenerationManager>.Instance.HideADG(AdGenerationManager.ADGType.Top);
+		AdGenerationManager.Instance.HideADG(AdGenerationManager.ADGType.Top);
 
 		StartCoroutine ("showInterstitial");
 	}
@@ -28,7 +28,7 @@ public class TitleController : MonoBehaviour {
 		// Waits 3 seconds so the interstitial does not show at the moment the title appears.
 		yield return new WaitForSeconds (3f);
 
-		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowInterstitial ();
+		AdGenerationManager.Instance.ShowInterstitial ();
 	}
 
 	/// <summary>
@@ -40,29 +40,29 @@ public class TitleController : MonoBehaviour {
 		Button startButton = GameObjectUtil.GetButtonComponent("StartButton");
 		startButton.interactable = false;
 		
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (ConstNames.SE_TITLE_TAP, 0);
+		SoundManager.Instance.PlaySE (ConstNames.SE_TITLE_TAP, 0);
 
 		// 通常の戦闘 BGM 再生
 		RoundInfoHolder nextRoundInfoHolder = RoundInfoHolder.GetInstance (0);
 		string bgm = nextRoundInfoHolder.bgmName;
-		SingletonMonoBehaviour<SoundManager>.Instance.FadeOutFadeInBGM (bgm, 3f);
+		SoundManager.Instance.FadeOutFadeInBGM (bgm, 3f);
 
 		// Cancels any running fade so this fade-out and the Profile load are not interrupted.
-		SingletonMonoBehaviour<FadeFilter>.Instance.Cancel();
-		SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod, 1f, () => {
+		FadeFilter.Instance.Cancel();
+		FadeFilter.Instance.FadeOutFadeIn (Color.black, TuningValues.Instance.fadePeriod, 1f, () => {
 			Application.LoadLevel(ConstNames.SCENE_PROFILE);
 		});
 
 		// 初回起動フラグを有効にする
-		if(SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot) {
-			SingletonMonoBehaviour<SaveData>.Instance.IsFirstBoot = false;
+		if(SaveData.Instance.IsFirstBoot) {
+			SaveData.Instance.IsFirstBoot = false;
 
 			// ゲーム開始時刻セット
-			SingletonMonoBehaviour<SaveData>.Instance.StartDateTime = DateTime.Now;
-			SingletonMonoBehaviour<SaveData>.Instance.SaveAll ();
+			SaveData.Instance.StartDateTime = DateTime.Now;
+			SaveData.Instance.SaveAll ();
 		}
 
 		// 広告を表示
-		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowADG(AdGenerationManager.ADGType.Top);
+		AdGenerationManager.Instance.ShowADG(AdGenerationManager.ADGType.Top);
 	}
 }

@@ -24,8 +24,8 @@ public class TutorialController : MonoBehaviour {
 		// Page 0 has nothing before it, so back starts disabled.
 		leftButton.interactable = false;
 
-		SingletonMonoBehaviour<AdGenerationManager>.Instance.HideADG(AdGenerationManager.ADGType.Top);
-		SingletonMonoBehaviour<AdGenerationManager>.Instance.HideADG(AdGenerationManager.ADGType.Bottom);
+		AdGenerationManager.Instance.HideADG(AdGenerationManager.ADGType.Top);
+		AdGenerationManager.Instance.HideADG(AdGenerationManager.ADGType.Bottom);
 	}
 
 	/// <summary>
@@ -40,14 +40,14 @@ public class TutorialController : MonoBehaviour {
 			tutorialImage.sprite = TutorialImageList[pageIndex];
 		} else {
 			// The ads hidden in Start are shown again before leaving.
-			SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowADG(AdGenerationManager.ADGType.Top);
-			SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowADG(AdGenerationManager.ADGType.Bottom);
+			AdGenerationManager.Instance.ShowADG(AdGenerationManager.ADGType.Top);
+			AdGenerationManager.Instance.ShowADG(AdGenerationManager.ADGType.Bottom);
 			// Story does not get control back here; the flow continues to Profile instead.
-			if (ConstNames.SCENE_STORY.Equals(SingletonMonoBehaviour<SaveData>.Instance.PreSceneName)) {
-				SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f,
+			if (ConstNames.SCENE_STORY.Equals(SaveData.Instance.PreSceneName)) {
+				FadeFilter.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f,
 					() => Application.LoadLevel(ConstNames.SCENE_PROFILE));
 			} else {
-				Application.LoadLevel(SingletonMonoBehaviour<SaveData>.Instance.PreSceneName);
+				Application.LoadLevel(SaveData.Instance.PreSceneName);
 			}
 		}
 	}
@@ -71,13 +71,13 @@ public class TutorialController : MonoBehaviour {
 	/// ✕ボタンクリック時の処理
 	/// </summary>
 	public void OnClick_CloseButton() {
-		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowADG(AdGenerationManager.ADGType.Top);
-		SingletonMonoBehaviour<AdGenerationManager>.Instance.ShowADG(AdGenerationManager.ADGType.Bottom);
-		if (ConstNames.SCENE_STORY.Equals(SingletonMonoBehaviour<SaveData>.Instance.PreSceneName)) {
-			SingletonMonoBehaviour<FadeFilter>.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f,
+		AdGenerationManager.Instance.ShowADG(AdGenerationManager.ADGType.Top);
+		AdGenerationManager.Instance.ShowADG(AdGenerationManager.ADGType.Bottom);
+		if (ConstNames.SCENE_STORY.Equals(SaveData.Instance.PreSceneName)) {
+			FadeFilter.Instance.FadeOutFadeIn(Color.black, TuningValues.Instance.fadePeriod, 1f,
 				() => Application.LoadLevel(ConstNames.SCENE_PROFILE));
 		} else {
-			Application.LoadLevel(SingletonMonoBehaviour<SaveData>.Instance.PreSceneName);
+			Application.LoadLevel(SaveData.Instance.PreSceneName);
 		}
 	}
 }
